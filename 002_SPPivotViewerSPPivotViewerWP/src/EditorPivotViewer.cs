@@ -70,6 +70,7 @@ namespace SPPivotViewer.SPPivotViewerWP
             TableCell tcField = new TableCell();
             tcField.ColumnSpan = 3;
             tcField.Controls.Add(new LiteralControl("Choice Field as Facet"));
+            trField.Controls.Add(tcField);
 
             trField = new TableRow();
             trField.ID = "FieldChoiceTr";
@@ -89,6 +90,8 @@ namespace SPPivotViewer.SPPivotViewerWP
             tcField.Controls.Add(lstSelectField);
             trField.Controls.Add(tcField);
 
+            lstAllField.ID = "lstAllField";
+            lstSelectField.ID = "lstSelectField";
             btnAddField.ID = "btnAddField";
             btnAddField.Text = ">";
             btnRemoveField.ID = "btnRemoveField";
