@@ -252,18 +252,16 @@ namespace SPPivotViewer.SPPivotViewerWP
             EnsureChildControls();
             SPPivotViewerWP webPart = (SPPivotViewerWP)this.WebPartToEdit;
             
-            // With no saved list, the editor keeps its initial state: "Select List" is chosen and
-            // the field controls are disabled.
-            if (webPart.ListName == null)
+            // With no saved list, or one the site no longer has (renamed or deleted), the editor
+            // keeps its initial state: "Select List" is chosen and the field controls are disabled.
+            if (webPart.ListName == null || ddlList.Items.FindByValue(webPart.ListName) == null)
                 return;
 
-            // Setting SelectedValue to a value that is not among the items makes the DropDownList
-            // throw, for example when the saved list has been renamed.
             ddlList.SelectedValue = webPart.ListName;
             // This call has to come before the restores below, because it repopulates and clears
             // the field controls they write into.
             ddlList_SelectedIndexChanged(this, null);
-            if (webPart.FieldImage!= null)
+            if (webPart.FieldImage!= null && ddlImageField.Items.FindByValue(webPart.FieldImage) != null)
                 ddlImageField.SelectedValue = webPart.FieldImage;
             txtImageSubstitue.Text = webPart.URLImageSubstitue;
 
@@ -277,7 +275,8 @@ namespace SPPivotViewer.SPPivotViewerWP
                     lstSelectField.Items.Add(new ListItem(field));
             }
 
-            ddlFieldUrl.SelectedValue = webPart.FieldUrl;
+            if (ddlFieldUrl.Items.FindByValue(webPart.FieldUrl) != null)
+                ddlFieldUrl.SelectedValue = webPart.FieldUrl;
             ddlItemOpen.SelectedValue = webPart.ItemOpen.ToString();
             chkAuto.Checked = webPart.Auto;
 	    }
